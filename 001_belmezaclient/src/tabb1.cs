@@ -32,6 +32,7 @@ namespace belmeza.client
                     tabNew(g);//建立一个新页面，如果id重复，就同一页面刷新
                     break;
                 case "id":
+                    s3 = tabId;
                     break;
                 case "close":
                     tabClose(data.Gt3(g, "@i"));
@@ -304,11 +305,12 @@ namespace belmeza.client
         }
         public string tabThis(string g)
         {
-            return "";
+            return fff.gt3ss(tabs3, "id" + tabId);
         }
 
         public void tabAllClose(string g)
         {
+            foreach (string i in new System.Collections.ArrayList(tabw.Keys)) tabClose(i);
         }
         public void tabChc()
         {
