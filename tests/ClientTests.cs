@@ -86,5 +86,10 @@ public class ClientTests
         Assert.Equal("", f.w("`11sys`22istest"));
         Assert.Equal("3324 error", f.w("`11sys`22nosuch"));
         Assert.Contains("2sys 3324 error", File.ReadAllText(AppState.path + "5b/erlog.txt"));
+        string cp = f.w("`11sys`22cpu");
+        Assert.StartsWith("`cp", cp);
+        Assert.NotEqual("`cp", cp);
+        string hd = f.w("`11sys`22gethd");
+        Assert.Matches("^`hd[^`]+" + cp + "$", hd);
     }
 }
