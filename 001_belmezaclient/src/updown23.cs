@@ -20,7 +20,7 @@ string i,ph,ty,sv,s,sp,ty2;
      int tm=RecordFields.IntTime();
 sv=TextStore.Gt3(g,"ph");
 sp=TextStore.Gt3(g,"sp");
-ty2=TextStore.Gt3(g,"ty2");
+ty2=TextStore.Gt3(g,"ty");
 
 int i2=0;
 while(i2<aa.Length){
@@ -164,13 +164,54 @@ static void newupdown(string p){threadC++;
 staticG=p;
 System.Threading.Thread t;
 string ty=TextStore.Gt3(p,"ty");
-if(ty=="1"){t=new System.Threading.Thread(new System.Threading.ThreadStart(up23b3));}
-else {t=new System.Threading.Thread(new System.Threading.ThreadStart(down23b3));}
+if(ty=="1"){t=new System.Threading.Thread(()=>{up23b3();threadC--;});}
+else {t=new System.Threading.Thread(()=>{down23b3();threadC--;});}
 t.Start();
 }
 
 //------------------------------------------------------------‐
 static void up23b3(){string g=staticG;
+    string sp=TextStore.Gt3(g,"sp");
+    string i=TextStore.Gt3(g,"@i");
+    string sv=TextStore.Gt3(g,"sv");
+    if(sv=="")sv=AppState.netAddress;
+tdmake(i,"st5");
+System.Net.WebClient wc=new System.Net.WebClient();
+string m="`11file`22updown23md5`ph"+sp;
+string fn=RecordFields.filepath(TextStore.Gt3(g,"ph"));
+string s1="",hs;
+byte[]b3;
+try{b3=System.IO.File.ReadAllBytes(fn);
+    hs=FileHasher.filehash(fn);}
+catch(Exception ex){tdmake(i,"st43");
+    tdmake(i,"es"+ex.Message);
+
+    return;}
+
+try{s1=wc.DownloadString(sv+m);}
+catch{}
+if(TextStore.Gt3(s1,"hs")==hs){tdmake(i,"st3");return;}
+tdmake(i,"si"+b3.Length);
+
+int up2=0,up1=500000;
+try{do{int n=System.Math.Min(up1,b3.Length-up2);
+    byte[]b4=new byte[n];
+    System.Array.Copy(b3,up2,b4,0,n);
+    wc.UploadData(sv+"`11file`22updown23write`ph"+sp+"`dc"+up2,b4);
+    up2+=n;
+    tdmake(i,"dc"+up2);
+    }while(up2<b3.Length);
+
+s1=wc.DownloadString(sv+m);}
+catch(Exception ex){tdmake(i,"st43");
+    tdmake(i,"es"+ex.Message);
+
+    return;}
+
+if(TextStore.Gt3(s1,"hs")!=hs){tdmake(i,"st43");
+    tdmake(i,"esmd5 "+TextStore.Gt3(s1,"hs"));
+return;}
+tdmake(i,"st3");
 }
 
 //------------------------------------------------------------‐
@@ -259,7 +300,7 @@ dt2=System.DateTime.Now;
   down1=System.Math.Round(sp2);
   if(down1<500000.0)down1=500000.0;
   if(down1+down2>tsize)down1=tsize-down2;
-tdmake(i,"`dc"+down2);
+tdmake(i,"dc"+down2);
 
 }
 
