@@ -97,7 +97,7 @@ namespace Browser
                     try
                     {
                         if (scriptEngine == null) scriptEngine = Microsoft.JScript.Vsa.VsaEngine.CreateEngineWithType(typeof(TabPanel).TypeHandle);
-                        return Microsoft.JScript.Eval.JScriptEvaluate(g, scriptEngine);
+                        return Microsoft.JScript.Eval.JScriptEvaluate(tx.TrimStart('^'), scriptEngine);
                     }
                     catch (Exception e)
                     {
