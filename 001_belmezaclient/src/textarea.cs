@@ -10,7 +10,6 @@ namespace belmeza.client
         public textarea()
         {
             Multiline = true;
-            ScrollBars = ScrollBars.Both;
         }
     }
 }
