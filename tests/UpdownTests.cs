@@ -73,7 +73,15 @@ public class UpdownTests : IClassFixture<FileServerRun>
         Assert.Equal("3", RecordFields.Gt3(ended("/big.bin"), "st"));
         Assert.Equal(b, File.ReadAllBytes(AppState.path + "down/big.bin"));
         Client.F.w(g);
+        string id = RecordFields.Gt3(ended("/big.bin"), "@i");
         Assert.Single(TextStore.w("`22tb`dbupdown5`").Split('^').Where(r => r.Contains("`sp/big.bin")));
+        // The file changed on the server, and a longer .tmp of an earlier download has the same id.
+        File.WriteAllBytes(AppState.path + "5b/updown/" + id + ".tmp", bytes(900000));
+        b = bytes(700000);
+        File.WriteAllBytes(server.root + "/big.bin", b);
+        Client.F.w(g);
+        Assert.Equal("3", RecordFields.Gt3(ended("/big.bin"), "st"));
+        Assert.Equal(b, File.ReadAllBytes(AppState.path + "down/big.bin"));
     }
 
     [Fact]
@@ -94,6 +102,9 @@ public class UpdownTests : IClassFixture<FileServerRun>
         string r = ended("/none.bin");
         Assert.Equal("43", RecordFields.Gt3(r, "st"));
         Assert.NotEqual("", RecordFields.Gt3(r, "es"));
+        // A server that answers a page with no size.
+        Client.F.w("`11updown`ty3`ph" + AppState.path + "down/page.bin`sp/page.bin`sv" + webserver.address + "?");
+        Assert.Equal("43", RecordFields.Gt3(ended("/page.bin"), "st"));
     }
 
     [Fact]

@@ -51,7 +51,7 @@ namespace belmeza.client
             // `cp.
             foreach (ManagementObject mo in moc)
             {
-                strCpuID = mo.Properties["ProcessorId"].Value.ToString();
+                strCpuID = mo.Properties["ProcessorId"].Value?.ToString();
                 break;
 
             }

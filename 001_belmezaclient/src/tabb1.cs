@@ -225,10 +225,11 @@ namespace belmeza.client
         }
         private void webb3_DocumentTitleChanged(object sender, EventArgs e)
         {
-            string s = webb3.DocumentTitle.Trim();
+            webb1 w = (webb1)sender;
+            string s = w.DocumentTitle.Trim();
             if (s == "")
                 return;
-            tabs3 = data.m("`22make`ssid" + tabId + "`vv02" + s, tabs3);
+            tabs3 = data.m("`22make`ssid" + data.Gt3(w.g, "id") + "`vv02" + s, tabs3);
             tabChc();
         }
         //i为空时就是当前页面

@@ -122,7 +122,7 @@ break;
 }
 
 if(tabs2==""){
-    int minimum=0;
+    int minimum=int.MaxValue;
 i5=0;
 while(i5<aa.Length){
     i=TextStore.Gt3(aa[i5],"@i");
@@ -134,10 +134,9 @@ else{
     ty=RecordFields.Gt3(aa[i5],"@d");
     if(ty==""){i5++;continue;}
     int j=int.Parse(ty);
-    if(j>minimum){
+    if(j<minimum){
      minimum=j;
      tabs2=i;
-     break;
     }
 }
 i5++;}
@@ -230,14 +229,15 @@ string m="`11file`22updown23md5`ph"+sp;
 string fn=RecordFields.filepath(TextStore.Gt3(g,"ph"));
 System.IO.FileInfo fi=new System.IO.FileInfo(fn);
 string s1="";
-try{s1=wc.DownloadString(sv+m);}
+double tsize;
+try{s1=wc.DownloadString(sv+m);
+tsize=double.Parse(TextStore.Gt3(s1,"si"));}
 catch(Exception ex){tdmake(i,"st43");
     tdmake(i,"es"+ex.Message);
 
     return;}
 
 string s3=TextStore.Gt3(s1,"hs");
-double tsize=double.Parse(TextStore.Gt3(s1,"si"));
 tdmake(i,"si"+tsize);
 
 if(fi.Exists){
@@ -254,7 +254,7 @@ double sp1,sp2;
 byte[]b3=new byte[0];
 
            System.IO.FileStream fil;
-try{fil=fi2.OpenWrite();
+try{fil=fi2.Create();
     }
 catch(Exception ex){tdmake(i,"st43");
     tdmake(i,"es"+ex.Message);
