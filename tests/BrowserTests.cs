@@ -20,6 +20,9 @@ public class BrowserTests
         Assert.Equal(second, B.w("`22id"));
         Assert.Equal("`id" + second + "`22new`urhttp://b/", B.w("`22getg"));
         Assert.IsType<WebTab>(TabPanel.TabWindows[second]);
+        ((WebTab)TabPanel.TabWindows[first]).documentTitle("First page");
+        Assert.Contains("`id" + first + "`22new`urhttp://a/`02First page", TabPanel.tabs3);
+        Assert.DoesNotContain("`02", (string)B.w("`22getg"));
         B.w("`22close");
         Assert.Equal(first, B.w("`22id"));
         Assert.DoesNotContain("`id" + second, TabPanel.tabs3);
@@ -33,6 +36,8 @@ public class BrowserTests
         string id = (string)B.w("`22id");
         var tec = Assert.IsType<TextEditorControl>(TabPanel.TabWindows[id]);
         Assert.Equal("some text", tec.Text);
+        B.w("`22work`urhttp://w/");
+        Assert.Equal(id, B.w("`22id"));
         int tabs = TabPanel.TabWindows.Count;
         B.w("`22new`urhttp://c/");
         B.w("`22new`tyedit`ph" + ph);
@@ -54,6 +59,9 @@ public class BrowserTests
         Assert.Equal(before + 2, TabPanel.tabs3.Split('^').Length);
         Assert.Contains("`02Two`urhttp://r2/", TabPanel.tabs3);
         Assert.DoesNotContain("/tmp/x.txt", TabPanel.tabs3);
+        B.w("`22rtab^rs1^`idrs1`urhttp://r3/^`idrs2`urhttp://r4/");
+        B.w("`22go`idrs2`urhttp://g/");
+        Assert.Equal("rs2", B.w("`22id"));
     }
 
     [Fact]

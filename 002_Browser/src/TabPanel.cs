@@ -152,16 +152,17 @@ namespace Browser
                 }
                 else
                 {
+                    tabFront(g2);
                     if (Equals(n, 4))
                     {
                         ur = belmeza.client.WebTab.urlWork(belmeza.client.DataHelper.Gt3(g, "ur"));
                         if (ur != "") ((dynamic)TabWindows[g2]).Navigate(ur);
                     }
-                    tabFront(g2);
                 }
             }
             else
             {
+                tv = belmeza.client.DataHelper.m("`ssid" + tabId, tabs3);
                 ty = belmeza.client.DataHelper.Gt3(tv, "ty");
                 if (ty == "edit") return;
                 if (System.Convert.ToString(tabId).StartsWith("pP_", StringComparison.Ordinal))
@@ -215,8 +216,8 @@ namespace Browser
                         g = belmeza.client.DataHelper.m("gt`22make^`pm" + tm, System.Convert.ToString(g));
                     }
 
-                    tabs3 += "^" + g;
                     TabWindows[g2] = ((dynamic)form3.A).edit3b.te(g);
+                    tabs3 += "^" + g;
                     dynamic pp = TabWindows[g2];
                     pp.Dock = DockStyle.Fill;
                     Controls.Add((Control)pp);
@@ -477,7 +478,7 @@ namespace Browser
             Controls.Add((Control)k);
             string current = System.Convert.ToString((object)k.g);
             k.g = belmeza.client.DataHelper.m("`22make`vvid" + j, current);
-            k.documentTitle = new Action<string>(web5_DocumentTitleChanged3);
+            k.documentTitle = new Action<string>(ti => web5_DocumentTitleChanged3(ti, j));
             k.newWindow = new Action<string>(urlNewGo);
             var ur = belmeza.client.WebTab.urlWork(belmeza.client.DataHelper.Gt3(System.Convert.ToString(g), "ur"));
             if (ur != "") k.Navigate(ur);
@@ -507,10 +508,10 @@ namespace Browser
             tabNew(g, "");
         }
 
-        public virtual void web5_DocumentTitleChanged3(string ti)
+        public virtual void web5_DocumentTitleChanged3(string ti, object i)
         {
             if (ti == "") return;
-            tabs3 = belmeza.client.DataHelper.m("`22make`ssid" + tabId + "`vv02" + ti, tabs3);
+            tabs3 = belmeza.client.DataHelper.m("`22make`ssid" + i + "`vv02" + ti, tabs3);
             tabChc();
         }
 
