@@ -7,7 +7,7 @@ namespace belmeza.client
 {
     /// <summary>
     /// What the whole program shares: the main window, the data folder and the server's address.
-    /// sss and AppSettings are other names of it.
+    /// AppSettings is another name of it.
     /// </summary>
     public class AppState
     {
@@ -27,8 +27,6 @@ namespace belmeza.client
             File.AppendAllText(path + "5b/erlog.txt", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss ") + s + Environment.NewLine);
         }
     }
-
-    public class sss : AppState { }
 
     public class AppSettings : AppState { }
 }

@@ -6,7 +6,7 @@ namespace belmeza.client
 {
     /// <summary>
     /// Records are fields of a backtick, a two-character key and a value; a list is records
-    /// joined by "^". data, fff, DataHelper, TextFileStore and TextStore are other names of it.
+    /// joined by "^". DataHelper, TextFileStore and TextStore are other names of it.
     /// </summary>
     public class RecordFields
     {
@@ -134,10 +134,6 @@ namespace belmeza.client
             return (int)(DateTime.Now - new DateTime(2000, 1, 1)).TotalMinutes;
         }
     }
-
-    public class data : RecordFields { }
-
-    public class fff : RecordFields { }
 
     public class DataHelper : RecordFields { }
 

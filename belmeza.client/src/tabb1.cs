@@ -20,8 +20,8 @@ namespace belmeza.client
         public string w(string g)
         {
             if (g[0] != '`') g = "`22" + g;
-            string ne = data.Gt3(g, "22");
-            if (ne == "") ne = data.Gt3(g, "11");
+            string ne = RecordFields.Gt3(g, "22");
+            if (ne == "") ne = RecordFields.Gt3(g, "11");
             string s3 = "";
             switch (ne)
             {
@@ -35,10 +35,10 @@ namespace belmeza.client
                     s3 = tabId;
                     break;
                 case "close":
-                    tabClose(data.Gt3(g, "@i"));
+                    tabClose(RecordFields.Gt3(g, "@i"));
                     break;
                 case "reread":
-                    tabRead(data.Gt3(g, "@i"));
+                    tabRead(RecordFields.Gt3(g, "@i"));
                     break;
                 case "textarea":
                     s3 = textareaadd(g);
@@ -59,7 +59,7 @@ namespace belmeza.client
         }
         private string textareaadd(string g)
         {
-            string id = data.Gt3(g, "@i");
+            string id = RecordFields.Gt3(g, "@i");
             webb1 w = web(id);
             if (w == null)
             {
@@ -71,29 +71,29 @@ namespace belmeza.client
             }
             w.Controls.Add(w.tx4);
            
-            string v1 = data.Gt3(g, "t3");
+            string v1 = RecordFields.Gt3(g, "t3");
             if (v1 != "")
                 w.tx4.Top = Int32.Parse(v1);
-            v1 = data.Gt3(g, "l3");
+            v1 = RecordFields.Gt3(g, "l3");
             if (v1 != "")
                 w.tx4.Left = Int32.Parse(v1);
-            v1 = data.Gt3(g, "w3");
+            v1 = RecordFields.Gt3(g, "w3");
             if (v1 != "")
                 w.tx4.Width = Int32.Parse(v1);
-            v1 = data.Gt3(g, "h3");
+            v1 = RecordFields.Gt3(g, "h3");
             if (v1 != "")
                 w.tx4.Height = Int32.Parse(v1);
-            v1 = data.Gt3(g, "ph");
+            v1 = RecordFields.Gt3(g, "ph");
             if (v1 != "")
             {
-                w.tx4.Text = fff.ReadText(v1);
+                w.tx4.Text = RecordFields.ReadText(v1);
                 w.txph = v1;
             }
             return "`ok";
         }
         private string iframeadd(string g)
         {
-            string id = data.Gt3(g, "@i");
+            string id = RecordFields.Gt3(g, "@i");
             webb1 w = web(id);
             if (w == null)
             {
@@ -104,19 +104,19 @@ namespace belmeza.client
                 w.wb4 =new iframe();
             }
             w.Controls.Add(w.wb4);
-            string v1 = data.Gt3(g, "t3");
+            string v1 = RecordFields.Gt3(g, "t3");
             if (v1 != "")
                 w.wb4.Top = Int32.Parse(v1);
-            v1 = data.Gt3(g,"l3");
+            v1 = RecordFields.Gt3(g,"l3");
             if (v1 != "")
                 w.wb4.Left = Int32.Parse(v1);
-            v1 = data.Gt3(g, "w3");
+            v1 = RecordFields.Gt3(g, "w3");
             if (v1 != "")
                 w.wb4.Width = Int32.Parse(v1);
-            v1 = data.Gt3(g, "h3");
+            v1 = RecordFields.Gt3(g, "h3");
             if (v1 != "")
                 w.wb4.Height =Int32.Parse( v1);
-            v1 = data.Gt3(g, "ur");
+            v1 = RecordFields.Gt3(g, "ur");
             if (v1 != "")
                 w.wb4.Navigate(v1);
             return "`ok";
@@ -137,7 +137,7 @@ namespace belmeza.client
        
         public webb1 firstrun(string g)
         {
-            string ur = data.Gt3(g, "ur");
+            string ur = RecordFields.Gt3(g, "ur");
             if (ur == "")
             {
                 tabClose("");
@@ -149,8 +149,8 @@ namespace belmeza.client
         //ur:要激活的页面的真实网址
         public string tabNew(string g)
         {
-            string id = data.Gt3(g, "id");
-            if (id == "" && data.Gt3(g, "ne") == "w")
+            string id = RecordFields.Gt3(g, "id");
+            if (id == "" && RecordFields.Gt3(g, "ne") == "w")
             {
                 idc++;
                 id = "pP_" + idc;
@@ -165,20 +165,20 @@ namespace belmeza.client
                 }
             }
             
-            string t2 = fff.gt3ss(tabs3, "id" + id);
+            string t2 = RecordFields.gt3ss(tabs3, "id" + id);
             if (t2 == "")
             {
-                tabs3 = tabs3 + "^`id" + id + data.addg(g, "01") + data.addg(g, "ur");
+                tabs3 = tabs3 + "^`id" + id + RecordFields.addg(g, "01") + RecordFields.addg(g, "ur");
                 tabw[id] = new webb1();
                 webb3 = (webb1)tabw[id];
                 webb3.Dock = System.Windows.Forms.DockStyle.Fill;
-                if (sss.fm1 != null)
-                    webb3.ObjectForScripting = sss.fm1;
+                if (AppState.fm1 != null)
+                    webb3.ObjectForScripting = AppState.fm1;
                 this.Controls.Add(webb3);
-                webb3.g = data.m("`22make`vvid" + id, webb3.g);
+                webb3.g = RecordFields.m("`22make`vvid" + id, webb3.g);
                 webb3.DocumentTitleChanged += new EventHandler(webb3_DocumentTitleChanged);
                 webb3.NewWindow += new System.ComponentModel.CancelEventHandler(newWin);
-                string url = webb1.urlWork(data.Gt3(g, "ur"));
+                string url = webb1.urlWork(RecordFields.Gt3(g, "ur"));
                 if (url != "")
                 {
                     webb3.Navigate(url);
@@ -188,17 +188,17 @@ namespace belmeza.client
             {
                 webb3 = (webb1)tabw[id];
                 bool go = false;
-                if (data.Gt3(g, "go") == "1")
+                if (RecordFields.Gt3(g, "go") == "1")
                 {
                     go = true;
                 }
-                else if (data.Gt3(g, "01") == "" && data.Gt3(t2, "01") == "")
+                else if (RecordFields.Gt3(g, "01") == "" && RecordFields.Gt3(t2, "01") == "")
                 {
                     go = true;
                 }
                 if (go)
                 {
-                    string url = webb1.urlWork(data.Gt3(g, "ur"));
+                    string url = webb1.urlWork(RecordFields.Gt3(g, "ur"));
                     if (url != "")
                     {
                         webb3.Navigate(url);
@@ -209,7 +209,7 @@ namespace belmeza.client
             {
                 return "`--er`08浏览器已经关闭";
             }
-            if (fff.Gt3(g, "ba") == "ck")
+            if (RecordFields.Gt3(g, "ba") == "ck")
             {
                 id = tabId;
             }
@@ -229,7 +229,7 @@ namespace belmeza.client
             string s = w.DocumentTitle.Trim();
             if (s == "")
                 return;
-            tabs3 = data.m("`22make`ssid" + data.Gt3(w.g, "id") + "`vv02" + s, tabs3);
+            tabs3 = RecordFields.m("`22make`ssid" + RecordFields.Gt3(w.g, "id") + "`vv02" + s, tabs3);
             tabChc();
         }
         //i为空时就是当前页面
@@ -237,13 +237,13 @@ namespace belmeza.client
         {
             if (i == "" || i == null)
                 i = tabId;
-            tabs3 = data.m("`22save`ssid" + i + "^", tabs3);
+            tabs3 = RecordFields.m("`22save`ssid" + i + "^", tabs3);
             if (tabw[i] != null)
             {
                 webb3 = (webb1)tabw[i];
                 if (!string.IsNullOrEmpty(webb3.txph))
                 {
-                    fff.WriteText(webb3.tx4.Text, webb3.txph);
+                    RecordFields.WriteText(webb3.tx4.Text, webb3.txph);
                 }
                 if (webb3.tx4 != null && !webb3.tx4.IsDisposed)
                 {
@@ -306,7 +306,7 @@ namespace belmeza.client
         }
         public string tabThis(string g)
         {
-            return fff.gt3ss(tabs3, "id" + tabId);
+            return RecordFields.gt3ss(tabs3, "id" + tabId);
         }
 
         public void tabAllClose(string g)
@@ -333,7 +333,7 @@ namespace belmeza.client
                 {
                     if (!string.IsNullOrEmpty(tt.txph))
                     {
-                        fff.WriteText(tt.tx4.Text,tt.txph);
+                        RecordFields.WriteText(tt.tx4.Text,tt.txph);
                     }
                     if (tt.tx4 != null && !tt.tx4.IsDisposed)
                     {
