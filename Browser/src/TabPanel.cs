@@ -216,7 +216,7 @@ namespace Browser
                         g = belmeza.client.DataHelper.m("gt`22make^`pm" + tm, System.Convert.ToString(g));
                     }
 
-                    TabWindows[g2] = ((dynamic)form3.A).edit3b.te(g);
+                    TabWindows[g2] = form3.A.edit3b.te(g);
                     tabs3 += "^" + g;
                     dynamic pp = TabWindows[g2];
                     pp.Dock = DockStyle.Fill;
@@ -226,12 +226,11 @@ namespace Browser
                     if (text.Length > 1)
                         pp.Text = text.Substring(1);
                     else
-                        ((dynamic)form3.A).edit3b.read3(pp);
+                        form3.A.edit3b.read3(pp);
                 }
                 catch (Exception e)
                 {
-                    string j = "32433";
-                    MessageBox.Show(j + e.Message);
+                    MessageBox.Show("32433" + e.Message);
                 }
             }
             else
@@ -289,7 +288,7 @@ namespace Browser
                     tabId = j[n];
                     ((Control)TabWindows[tabId]).Visible = true;
                     var tv = belmeza.client.DataHelper.m("gt`ssid" + tabId, tabs3);
-                    if (Equals(DataUtil.Gt3(tv, "ty"), "edit")) ((dynamic)form3.A).edit3b.thisTec = TabWindows[tabId];
+                    if (Equals(DataUtil.Gt3(tv, "ty"), "edit")) form3.A.edit3b.thisTec = TabWindows[tabId];
                     break;
                 }
             }
@@ -450,7 +449,7 @@ namespace Browser
             n = DataUtil.Gt3(j, "ty");
             if (Equals(n, "edit"))
             {
-                ((dynamic)form3.A).edit3b.thisTec = TabWindows[i];
+                form3.A.edit3b.thisTec = TabWindows[i];
             }
             taborder = "^" + i + System.Convert.ToString(taborder).Replace("^" + i + "^", "^");
             tabCh = System.Convert.ToDouble(tabCh) + 1;
@@ -473,11 +472,10 @@ namespace Browser
             TabWindows[j] = new belmeza.client.WebTab();
             k = TabWindows[j];
             k.Dock = DockStyle.Fill;
-            if (!IsNothing((object)belmeza.client.AppSettings.fm1))
+            if (!IsNothing(belmeza.client.AppSettings.fm1))
                 k.ObjectForScripting = belmeza.client.AppSettings.fm1;
             Controls.Add((Control)k);
-            string current = System.Convert.ToString((object)k.g);
-            k.g = belmeza.client.DataHelper.m("`22make`vvid" + j, current);
+            k.g = belmeza.client.DataHelper.m("`22make`vvid" + j, System.Convert.ToString((object)k.g));
             k.documentTitle = new Action<string>(ti => web5_DocumentTitleChanged3(ti, j));
             k.newWindow = new Action<string>(urlNewGo);
             var ur = belmeza.client.WebTab.urlWork(belmeza.client.DataHelper.Gt3(System.Convert.ToString(g), "ur"));
@@ -498,7 +496,7 @@ namespace Browser
             if (ty != "edit") return;
             var gg = ((Control)TabWindows[i]).Text;
             gg = belmeza.client.PasswordHasher.strhash(gg);
-            object hs = ((dynamic)form3.A).edit3b.hs(TabWindows[i]);
+            object hs = form3.A.edit3b.hs(TabWindows[i]);
             tabs3 = belmeza.client.DataHelper.m("`22make^`ssid" + i + "`h2" + gg + "`hs" + hs, tabs3);
         }
 

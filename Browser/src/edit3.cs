@@ -4,8 +4,8 @@ using ICSharpCode.TextEditor;
 namespace Browser
 {
     /// <summary>
-    /// The editor tabs: each editor knows its file (its Tag). TabPanel calls these through
-    /// dynamic with arguments typed object.
+    /// The editor tabs: each editor knows its file (its Tag). TabPanel calls these with
+    /// arguments typed object.
     /// </summary>
     public class edit3
     {

@@ -46,8 +46,7 @@ return "";}
 
 //------------------------------------------------------------‐
 private  static void printDocument1_QueryPageSettings(object sender,System.Drawing.Printing.QueryPageSettingsEventArgs e){
-string a=defstr;
-string ls=RecordFields.Gt3(a,"ls");
+string ls=RecordFields.Gt3(defstr,"ls");
 if(ls=="1")e.PageSettings.Landscape=true;
 else e.PageSettings.Landscape=false;
 }

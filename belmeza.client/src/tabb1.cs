@@ -51,7 +51,7 @@ namespace belmeza.client
         }
         public webb1 web(string i)
         {
-            if ((webb1)tabw[i] == null)
+            if (tabw[i] == null)
             {
                 return null;
             }
@@ -205,7 +205,7 @@ namespace belmeza.client
                     }
                 }
             }
-            if ((webb1)tabw[id] == null)
+            if (tabw[id] == null)
             {
                 return "`--er`08浏览器已经关闭";
             }
