@@ -6,7 +6,7 @@ public static int threadC=0;
 public static int threadRC=0;
 static object lo=new object();
 static string staticG;
-static  System.Threading.Timer Timer3;
+static  System.Threading.Timer timer;
 static bool timerruns=false;
 
 //------------------------------------------------------------‐
@@ -95,8 +95,8 @@ run();
 
 return "`xx1";}
 
-//find tabs:
-string tabs2="";
+//find a slot:
+string slot="";
 i5=0;
 while(i5<aa.Length){
     i=TextStore.Gt3(aa[i5],"@i");
@@ -107,21 +107,21 @@ else{
     if(ty==""){i5++;continue;}
     int j=int.Parse(ty);
     if(tm > j+2880){
-      tabs2=i;
+      slot=i;
       break;}
 }
 i5++;}
 
-if(tabs2==""){
+if(slot==""){
 i5=1;
 while(i5<200){
   if(sx.IndexOf("`@i"+i5+"`")!=-1){i5++;continue;}
-  tabs2=i5.ToString();
+  slot=i5.ToString();
 break;
 }
 }
 
-if(tabs2==""){
+if(slot==""){
     int minimum=int.MaxValue;
 i5=0;
 while(i5<aa.Length){
@@ -136,16 +136,16 @@ else{
     int j=int.Parse(ty);
     if(j<minimum){
      minimum=j;
-     tabs2=i;
+     slot=i;
     }
 }
 i5++;}
 
 }
 
-if(tabs2==""){return "`xx2";}
+if(slot==""){return "`xx2";}
 else{
-sx=TextStore.m("`22save`ss@i"+tabs2+"^`@i"+tabs2+"`st1`"+g,sx);
+sx=TextStore.m("`22save`ss@i"+slot+"^`@i"+slot+"`st1`"+g,sx);
 TextStore.w("`22tbsave`dbupdown5`"+sx);
 
 run();
@@ -154,7 +154,7 @@ return "`xx1";}
 }
 //------------------------------------------------------------‐
 
-public static void run(){time1();
+public static void run(){startTimer();
 
 }
 
@@ -163,13 +163,13 @@ static void newupdown(string p){threadC++;
 staticG=p;
 System.Threading.Thread t;
 string ty=TextStore.Gt3(p,"ty");
-if(ty=="1"){t=new System.Threading.Thread(()=>{up23b3();threadC--;});}
-else {t=new System.Threading.Thread(()=>{down23b3();threadC--;});}
+if(ty=="1"){t=new System.Threading.Thread(()=>{upload();threadC--;});}
+else {t=new System.Threading.Thread(()=>{download();threadC--;});}
 t.Start();
 }
 
 //------------------------------------------------------------‐
-static void up23b3(){string g=staticG;
+static void upload(){string g=staticG;
     string sp=TextStore.Gt3(g,"sp");
     string i=TextStore.Gt3(g,"@i");
     string sv=TextStore.Gt3(g,"sv");
@@ -218,7 +218,7 @@ static void tdmake(string i,string vv){
 TextStore.w("`22tdmake`dbupdown5`@i"+i+"`vv"+vv);
 }
 //------------------------------------------------------------‐
-static void down23b3(){string g=staticG;
+static void download(){string g=staticG;
     string sp=TextStore.Gt3(g,"sp");
     string i=TextStore.Gt3(g,"@i");
     string sv=TextStore.Gt3(g,"sv");
@@ -265,22 +265,22 @@ catch(Exception ex){tdmake(i,"st43");
 
 while(true){dt1=System.DateTime.Now;
 fn="`11file`22updown23read`ph"+sp+"`dc"+down2+"`dl"+down1;
-bool bool10=false;
+bool failed=false;
 try{b3=wc.DownloadData(sv+fn);}
-catch{bool10=true;}
+catch{failed=true;}
 
  for(int i5=0;i5<6;i5++){
-if(!bool10 && b3.Length==down1)break;
+if(!failed && b3.Length==down1)break;
   //wait 1 second
   System.Threading.Thread.Sleep(1000);
 
-try{bool10=false;
+try{failed=false;
     b3=wc.DownloadData(sv+fn);}
-catch{bool10=true;}
+catch{failed=true;}
 
 }
 
-if(bool10){tdmake(i,"st43");
+if(failed){tdmake(i,"st43");
     fil.Close();
 return;
 }
@@ -320,9 +320,9 @@ tdmake(i,"st3");
 
 
 //------------------------------------------------------------‐
-static void time1(){if(timerruns)return;
+static void startTimer(){if(timerruns)return;
 timerruns=true;
-Timer3=new  System.Threading.Timer(timerun,null,2100,6000);}
+timer=new  System.Threading.Timer(timerun,null,2100,6000);}
 
 //------------------------------------------------------------‐
 static void timerun(object stateInfo){
@@ -330,7 +330,7 @@ static void timerun(object stateInfo){
   if(threadC==0)threadRC++;
   else threadRC=0;
   if(threadRC>100){
-      Timer3.Dispose();
+      timer.Dispose();
       timerruns=false;
   return;
 }
