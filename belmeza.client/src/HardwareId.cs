@@ -10,14 +10,14 @@ namespace belmeza.client
     {
         public static string RunCommand(string g)
         {
-            string ddd1 = g;
+            string cmd = g;
             // Only the text before the first caret is kept; with no caret the whole command is
             // used.
-            int i3 = ddd1.IndexOf("^");
-            if (i3 != -1)
-                ddd1 = g.Substring(0, i3);//去掉指令参数
+            int caret = cmd.IndexOf("^");
+            if (caret != -1)
+                cmd = g.Substring(0, caret);//去掉指令参数
 
-            string st = RecordFields.Gt3(ddd1, "22");
+            string st = RecordFields.Gt3(cmd, "22");
             string s = "";
 
             switch (st)

@@ -10,13 +10,13 @@ else cm=g;
 string a="`er3232";
 string frm=RecordFields.Gt3(cm,"22");
 switch(frm){
-case "preview":a=printPreview5(g);break;
-case "print":a=print5(g);break;
+case "preview":a=printPreview(g);break;
+case "print":a=print(g);break;
 }
 return a;}
 
 //------------------------------------------------------------‐
-static string printPreview5(string t){tx=t;
+static string printPreview(string t){tx=t;
 System.Drawing.Printing.PrintDocument docToPrint=new System.Drawing.Printing.PrintDocument();
 System.Windows.Forms.PrintPreviewDialog pd=new  System.Windows.Forms.PrintPreviewDialog();
 defstr=TextStore.m("`sstydef",t);
@@ -28,7 +28,7 @@ pd.Dispose();docToPrint.Dispose();
 return "";}
 
 //------------------------------------------------------------‐
-static string print5(string t){tx=t;
+static string print(string t){tx=t;
 System.Drawing.Printing.PrintDocument docToPrint=new System.Drawing.Printing.PrintDocument();
 System.Windows.Forms.PrintDialog pd=new  System.Windows.Forms.PrintDialog();
 defstr=TextStore.m("`sstydef",t);
