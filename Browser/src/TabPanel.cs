@@ -11,7 +11,7 @@ namespace Browser
         public static string tabs3 = "";
         public object tabCh;
         public static Hashtable TabWindows = new Hashtable();
-        public object PendingCounter;
+        public object idc;
         public object taborder;
         public object oldtabs;
 
@@ -49,7 +49,7 @@ namespace Browser
         {
             tabId = "";
             tabCh = 1;
-            PendingCounter = 1;
+            idc = 1;
             taborder = "^";
         }
 
@@ -76,13 +76,13 @@ namespace Browser
                     if (Equals(t, "")) t = tabId;
                     return belmeza.client.DataHelper.m("`ssid" + t, tabs3);
                 case "work":
-                    tabWork3(g, 2, tx);
+                    tabWork(g, 2, tx);
                     break;
                 case "ur":
-                    tabWork3(g, 1, tx);
+                    tabWork(g, 1, tx);
                     break;
                 case "go":
-                    tabWork3(g, 4, tx);
+                    tabWork(g, 4, tx);
                     break;
                 case "new":
                     tabNew(g, tx);
@@ -133,7 +133,7 @@ namespace Browser
             return t;
         }
 
-        public virtual void tabWork3(string g, object n, object tx)
+        public virtual void tabWork(string g, object n, object tx)
         {
             string g2;
             string ur;
@@ -185,8 +185,8 @@ namespace Browser
             g2 = belmeza.client.DataHelper.Gt3(System.Convert.ToString(g), "id");
             if (Equals(g2, ""))
             {
-                PendingCounter = System.Convert.ToDouble(PendingCounter) + 1;
-                g2 = "pP_" + PendingCounter;
+                idc = System.Convert.ToDouble(idc) + 1;
+                g2 = "pP_" + idc;
                 g = "`id" + g2 + g;
             }
             else
@@ -389,15 +389,15 @@ namespace Browser
                 if (Equals(j, "")) continue;
                 if (System.Convert.ToString(j).StartsWith("pP_", StringComparison.Ordinal))
                 {
-                    PendingCounter = System.Convert.ToDouble(PendingCounter) + 1;
+                    idc = System.Convert.ToDouble(idc) + 1;
                     if (Equals(j, k[0]))
                     {
-                        j = "pP_" + PendingCounter;
+                        j = "pP_" + idc;
                         tv = (string)j;
                         k[0] = "";
                     }
                     else
-                        j = "pP_" + PendingCounter;
+                        j = "pP_" + idc;
                 }
                 else
                 {
@@ -442,7 +442,7 @@ namespace Browser
             if (Equals(i, tabId)) return "";
             if (!IsNothing(tabId) && !Equals(tabId, ""))
                 ((Control)TabWindows[tabId]).Visible = false;
-            hschang(tabId);
+            recordHashes(tabId);
             tabId = i;
             ((Control)TabWindows[i]).Visible = true;
             j = belmeza.client.DataHelper.m("gt`ssid" + i, tabs3);
@@ -476,7 +476,7 @@ namespace Browser
                 k.ObjectForScripting = belmeza.client.AppSettings.fm1;
             Controls.Add((Control)k);
             k.g = belmeza.client.DataHelper.m("`22make`vvid" + j, System.Convert.ToString((object)k.g));
-            k.documentTitle = new Action<string>(ti => web5_DocumentTitleChanged3(ti, j));
+            k.documentTitle = new Action<string>(ti => web_DocumentTitleChanged(ti, j));
             k.newWindow = new Action<string>(urlNewGo);
             var ur = belmeza.client.WebTab.urlWork(belmeza.client.DataHelper.Gt3(System.Convert.ToString(g), "ur"));
             if (ur != "") k.Navigate(ur);
@@ -487,7 +487,7 @@ namespace Browser
             urlNewGo(System.Convert.ToString(ur));
         }
 
-        public virtual void hschang(object i)
+        public virtual void recordHashes(object i)
         {
             string j;
             string ty;
@@ -506,7 +506,7 @@ namespace Browser
             tabNew(g, "");
         }
 
-        public virtual void web5_DocumentTitleChanged3(string ti, object i)
+        public virtual void web_DocumentTitleChanged(string ti, object i)
         {
             if (ti == "") return;
             tabs3 = belmeza.client.DataHelper.m("`22make`ssid" + i + "`vv02" + ti, tabs3);
