@@ -11,7 +11,7 @@ namespace Browser
         public static string tabs3 = "";
         public object tabCh;
         public static Hashtable TabWindows = new Hashtable();
-        public object idc;
+        public object PendingCounter;
         public object taborder;
         public object oldtabs;
 
@@ -49,7 +49,7 @@ namespace Browser
         {
             tabId = "";
             tabCh = 1;
-            idc = 1;
+            PendingCounter = 1;
             taborder = "^";
         }
 
@@ -185,8 +185,8 @@ namespace Browser
             g2 = belmeza.client.DataHelper.Gt3(System.Convert.ToString(g), "id");
             if (Equals(g2, ""))
             {
-                idc = System.Convert.ToDouble(idc) + 1;
-                g2 = "pP_" + idc;
+                PendingCounter = System.Convert.ToDouble(PendingCounter) + 1;
+                g2 = "pP_" + PendingCounter;
                 g = "`id" + g2 + g;
             }
             else
@@ -389,15 +389,15 @@ namespace Browser
                 if (Equals(j, "")) continue;
                 if (System.Convert.ToString(j).StartsWith("pP_", StringComparison.Ordinal))
                 {
-                    idc = System.Convert.ToDouble(idc) + 1;
+                    PendingCounter = System.Convert.ToDouble(PendingCounter) + 1;
                     if (Equals(j, k[0]))
                     {
-                        j = "pP_" + idc;
+                        j = "pP_" + PendingCounter;
                         tv = (string)j;
                         k[0] = "";
                     }
                     else
-                        j = "pP_" + idc;
+                        j = "pP_" + PendingCounter;
                 }
                 else
                 {
